@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PopupBaseScript : MonoBehaviour {
+
+	protected float								mPopupStartTime;
+	
+}
