@@ -32,6 +32,9 @@ public class LightScript : MonoBehaviour {
 		mSwitchTimeCount = SWITCH_TIME;
 		if(mSwitchOn) { 
 			StartCoroutine(MakeLightEffect()); 
+		} else {
+			StopAllCoroutines();
+			mLightChaneTimeCount = 0f;
 		}
 	}
 	

@@ -60,7 +60,7 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript {
 	public void OnUIYesButtonPressed() {
 		Singleton<AudioManager>.Instance.PlayGeneralSound(AudioManager.Sound_general_button_click);
 
-        Singleton<AnalyticsUtils>.Instance.SendButtonClicked(name, AnalyticsUtils.BUTTON__LICENSE_AGREEMENT);
+        Singleton<AnalyticsUtils>.Instance.SendButtonClicked(name, AnalyticsUtils.BUTTON__YES);
 
 		mQuitAfterClose									= true;
 
@@ -72,7 +72,7 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript {
 		
 		Singleton<AudioManager>.Instance.PlayGeneralSound(AudioManager.Sound_general_button_click);
 		
-		Singleton<AnalyticsUtils>.Instance.SendButtonClicked(name, AnalyticsUtils.BUTTON__PRIVACY_POLICY);
+		Singleton<AnalyticsUtils>.Instance.SendButtonClicked(name, AnalyticsUtils.BUTTON__NO);
 		
 		mQuitAfterClose									= false;
 		

@@ -88,6 +88,7 @@ public class ScreensManager : Singleton<ScreensManager> {
 			// the move to the next screen.
 			mOpeningMovie = ((GameObject)Instantiate(Resources.Load("open_close_baked", typeof(GameObject)))).GetComponent<GAF.Core.GAFBakedMovieClip>();
 			mOpeningMovie.on_stop_play += OnOpeningMovieStop;
+			DontDestroyOnLoad(mOpeningMovie.gameObject);
 
 
 			//Initialize play services/ social network services
@@ -610,6 +611,7 @@ public class ScreensManager : Singleton<ScreensManager> {
 			Debug.Log("Starting screen: " + newScreenindex);
 
 			mTotalScreenTimeCounter = Time.time;//measure play time this screen
+			Singleton<GameManager>.Instance.screenTimeCounter = mTotalScreenTimeCounter;
 
 			//Reset pic hint
 			SetPicHintActive(false);
