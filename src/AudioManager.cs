@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -25,8 +24,6 @@ public class AudioManager : Singleton<AudioManager> {
 	private bool mMusicPaused;
 	private bool mSoundsPaused;
 
-	private Dictionary<string, AudioClip> mGeneralClips = new Dictionary<string, AudioClip>();
-	private Dictionary<string, AudioClip> mMusicClips = new Dictionary<string, AudioClip>();
 	private AudioClip[] mPipesClips;
 
 
@@ -45,12 +42,7 @@ public class AudioManager : Singleton<AudioManager> {
 			return;
 		}
 
-		AudioClip clip;
-		if (!mGeneralClips.TryGetValue(soundName, out clip)) {
-			clip = LoadClip(soundName);
-			mGeneralClips[soundName] = clip;
-		}
-
+		AudioClip clip = LoadClip(soundName);
 		if (clip != null) {
 			mSoundsSource.PlayOneShot(clip);
 		}
@@ -86,32 +78,12 @@ public class AudioManager : Singleton<AudioManager> {
 	}
 
 	/// <summary>
-	/// Readies the current screen's sounds: its music is loaded (the music of other screens freed)
-	/// and started, unless the music playing is kept.
+	/// Readies the current screen's sounds: its music is loaded and started, unless the music
+	/// playing is kept.
 	/// </summary>
 	public void PrepareAudioForScreen(bool keepBackgroundMusic) {
 		int screenIndex = Singleton<ScreensManager>.Instance.currentScreen;
-		string musicName = GetScreenMusicName(screenIndex);
-
-		List<string> unusedMusic = new List<string>();
-		foreach (KeyValuePair<string, AudioClip> entry in mMusicClips) {
-			bool playing = mMusicPlaying && mMusicSource.clip == entry.Value;
-			if (entry.Key != musicName && !playing) {
-				unusedMusic.Add(entry.Key);
-			}
-		}
-		for (int i = 0; i < unusedMusic.Count; i++) {
-			AudioClip clip = mMusicClips[unusedMusic[i]];
-			mMusicClips.Remove(unusedMusic[i]);
-			if (clip != null) {
-				if (mMusicSource.clip == clip) {
-					mMusicSource.clip = null;
-				}
-				Resources.UnloadAsset(clip);
-			}
-		}
-
-		GetMusicClip(musicName);
+		GetMusicClip(GetScreenMusicName(screenIndex));
 
 		if (!keepBackgroundMusic) {
 			PlayBackgroundMusicScreen(screenIndex);
@@ -209,12 +181,8 @@ public class AudioManager : Singleton<AudioManager> {
 			return null;
 		}
 
-		AudioClip clip;
-		if (!mMusicClips.TryGetValue(musicName, out clip)) {
-			clip = LoadClip(musicName);
-			mMusicClips[musicName] = clip;
-		}
-		return clip;
+		// Resources.Load gives the clip already loaded, so a clip compares equal to the one playing.
+		return LoadClip(musicName);
 	}
 
 	private AudioClip LoadClip(string clipName) {
