@@ -1,6 +1,7 @@
 using UnityEngine;
 using GameAnalyticsSDK;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.Analytics;
 
 /// <summary>
@@ -148,7 +149,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	/// Ids from here on follow the same per-screen scheme: ENTER, then the steps of that screen.
 	/// </summary>
 	public static int FLOW__SCREEN28__ENTER      = 5;
-	public static int FLOW__SCREEN28__TAKE_STRING = 5;
+	public static int FLOW__SCREEN28__TAKE_STRING = 8;
 	public static int FLOW__SCREEN28__VODO_PART1 = 10;
 	public static int FLOW__SCREEN28__VODO_PART2 = 11;
 	public static int FLOW__SCREEN28__VODO_PART3 = 12;
@@ -207,10 +208,8 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 			// and the caller location.
 			Debug.Log("First time with this flow (screen index: " + Singleton<ScreensManager>.Instance.currentScreen +
 				", eventId: " + eventId + ")");
-			// The name sent is this object's name, not the screen, so every flow event from this
-			// path carries the same name. The screen is identified only through the eventId
-			// numbering.
-			AnalyticsUtils.Instance.SendGameFlow(gameObject.name, eventId, param);
+			// The name sent is the current screen's object name, as a screen's own flow events send.
+			AnalyticsUtils.Instance.SendGameFlow(Singleton<ScreensManager>.Instance.currentScreenName, eventId, param);
 			// Saved straight after sending, so the first-time mark survives a restart and the
 			// event is not sent again.
 			Singleton<GameManager>.Instance.SaveData();
@@ -220,7 +219,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	public void SendScreenEvent(string screenName){
 		// If Application.version is not a plain number such as "1.2", TryParse leaves mVersion at
 		// 0. In that case "version" is sent as 0 and the parse runs again on the next call.
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// GameAnalytics design event ids are colon-separated parts, for example
 		// "ScreenStart:Menu". The screen name becomes one part of that id.
@@ -239,7 +238,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendScreenTiming(string screenName, long interval){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// The interval goes in as the event value, cast to float. Very large long values lose
 		// precision in that cast, while the Unity payload keeps the exact long.
@@ -257,7 +256,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendGameFlow(string screenName, int eventId, long param = 0){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// Example: screen "Level1", eventId 10, param 0 gives "GameFlow:Level1:10:0".
 		GameAnalytics.NewDesignEvent ("GameFlow:" + screenName + ":" + eventId + ":" + param);
@@ -275,7 +274,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendScreenClicks(string screenName, int clicks){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// The click count is sent as the event value, so GameAnalytics can sum or average it per
 		// screen.
@@ -293,7 +292,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendButtonClicked(string screenName, string buttonname){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// A value of 1 makes each click count once. A label containing ':' adds an extra part to
 		// the event id.
@@ -315,7 +314,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	/// button events.
 	/// </summary>
 	public void SendRiddleGameProgress(string levelId, string riddleLevel, bool result){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// A bool formats as "True" or "False", so an id reads, for example,
 		// "RiddleGameProgress:3:2:True".
@@ -333,7 +332,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendLightsGameLevelStart(int levelId){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("LightsGameLevelStart:" + levelId, 1);
 
@@ -347,7 +346,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendLightsGameLevelSuccess(int levelId){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("LightsGameLevelSuccess:" + levelId, 1);
 
@@ -365,7 +364,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	/// error text go only to the Unity payload.
 	/// </summary>
 	public void SendServerInit(bool success, string errorStr, float time){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("ServerInit:" + success);
 
@@ -381,7 +380,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendUserSentEmail(bool success, float time){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("ServerSendEmail:" + success);
 
@@ -396,7 +395,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendAndroidStonlen(string installerName){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("AndroidStonlen:" + installerName);
 
@@ -413,7 +412,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	/// reading playerData like the other methods.
 	/// </summary>
 	public void SendABTestingInit(int ABUser){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("ABUser:" + ABUser);
 
@@ -426,7 +425,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendBHIntActivated(string screenName){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		GameAnalytics.NewDesignEvent ("BHint Activated:" + screenName, 1);
 
@@ -442,7 +441,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendPicHIntActivated(string screenName, int hintIndex){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// Example: screen "Room2", hint 1 gives "Pic Hint Activated:Room2:1".
 		GameAnalytics.NewDesignEvent ("Pic Hint Activated:" + screenName + ":" + hintIndex, 1);
@@ -457,7 +456,7 @@ public class AnalyticsUtils : Singleton<AnalyticsUtils> {
 	}
 
 	public void SendBossGameStat(int tryIndex, int level, bool result){
-		if(this.mVersion == 0.0f) { float.TryParse(Application.version, out this.mVersion);}
+		if(this.mVersion == 0.0f) { float.TryParse(Application.version, NumberStyles.Float, CultureInfo.InvariantCulture, out this.mVersion);}
 
 		// Example: try 2, level 3, a loss gives "BossGameStat:2:3:False".
 		GameAnalytics.NewDesignEvent ("BossGameStat:" + tryIndex + ":" + level + ":" + result, 1);

@@ -63,40 +63,40 @@ public class Debug : Singleton<Debug> {
 			// platform.
 			string[] lines = formattedStackTrace.Split(new string[] {"\r\n",
 				"\n"}, StringSplitOptions.None);
+			// The caller is the first frame outside this class, whether it came through Log or
+			// called print...ToConsole itself.
+			int frame = Array.FindIndex(lines, line => !line.StartsWith("Debug:"));
 			
 			string functionName = string.Empty;
 			string moduleName = string.Empty;
 			
 			// the stack trace line comes in one of two formats
-			if (lines[3][0] == '<')
+			if (lines[frame][0] == '<')
 			{
 				// get the function
-				int endIndex = lines[3].IndexOf(">");
-				// Frames are read at index 3, which assumes a fixed call depth: the caller, then
-				// Log, then print...ToConsole, then this method. Adding a wrapper layer in between
-				// shifts which frame is parsed.
+				int endIndex = lines[frame].IndexOf(">");
 				if (endIndex > 0)
 				{
 					// Takes the text between the leading '<' and the first '>' as the function
 					// name.
-					functionName = lines[3].Substring(1, endIndex - 1);
+					functionName = lines[frame].Substring(1, endIndex - 1);
 				}
 				
 				// get the module name
-				int fromIndex = lines[3].LastIndexOf("\\") + 1;
-				int toIndex = lines[3].LastIndexOf(".");
+				int fromIndex = lines[frame].LastIndexOf("\\") + 1;
+				int toIndex = lines[frame].LastIndexOf(".");
 				// Needs both a backslash and a dot in the line. Otherwise the module name stays
 				// empty.
 				if (fromIndex > 0 && toIndex > 0)
 				{
-					moduleName = lines[3].Substring(fromIndex, toIndex - fromIndex);
+					moduleName = lines[frame].Substring(fromIndex, toIndex - fromIndex);
 				}
 				
 			}
 			else
 			{
 				// get the module and function name
-				string[] moduleSplit = lines[3].Split(STACK_PARSE_HELPER2, StringSplitOptions.None);
+				string[] moduleSplit = lines[frame].Split(STACK_PARSE_HELPER2, StringSplitOptions.None);
 				// For frames like "Class:Method (args)", the text before '(' is split on ':' into
 				// module and function.
 				string[] functionSplit = moduleSplit[0].Split(STACK_PARSE_HELPER1, StringSplitOptions.None);

@@ -30,10 +30,10 @@ public class LightScript : MonoBehaviour {
 	public void SwitchLight(bool switchOn) {
 		mSwitchOn = switchOn;
 		mSwitchTimeCount = SWITCH_TIME;
+		StopAllCoroutines();
 		if(mSwitchOn) { 
 			StartCoroutine(MakeLightEffect()); 
 		} else {
-			StopAllCoroutines();
 			mLightChaneTimeCount = 0f;
 		}
 	}

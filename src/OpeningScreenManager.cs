@@ -267,7 +267,7 @@ public class OpeningScreenManager : ScreenBaseScript {
 
 	public void OnUIShowSettings() {
 		mDevSettingsCounter++;
-		if (AppConfigurationScript.DEV_SETTINGS_VISIBLE && mDevSettingsCounter > 4) {
+		if (AppConfigurationScript.DEV_SETTINGS_VISIBLE && mDevSettingsCounter == 5) {
 			mSettingsPanel.SetActive(true);
 			PrepareDevSettings();
 		}

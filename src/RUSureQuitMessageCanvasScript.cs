@@ -39,6 +39,9 @@ public class RUSureQuitMessageCanvasScript : PopupBaseScript {
 	}
 	
 	void ClosePopup() {
+		if (IsInvoking("DestroyMe")) {
+			return;
+		}
 		gameObject.GetComponent<Animator>().Play("RUSureQuitMessageHideAnimation");
 		
 		Singleton<AudioManager>.Instance.PlayGeneralSound(AudioManager.Sound_general_popin);

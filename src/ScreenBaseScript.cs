@@ -212,10 +212,11 @@ public class ScreenBaseScript : MonoBehaviour
         else
         {
             // A good tap cuts the highlight short and removes the circles immediately instead of
-            // animating them out.
+            // animating them out, and the binocular button comes back as when the show ends.
             if (mBHintShowTime > 0f)
             {
                 ShoutDownBHints(true);
+                CheckBHintActivation();
             }
             OnUIPress(pointerData.pointerPress.gameObject);
             Singleton<ScreensManager>.Instance.ShowGoodIClick(pointerData.position);

@@ -71,6 +71,17 @@ public class ScreensManager : Singleton<ScreensManager> {
 
 	bool mPrivacyPolicyShown = false;
 
+	/// <summary>
+	/// The object name of the screen shown now, set in SetScreen.
+	/// </summary>
+	public string currentScreenName
+	{
+		get
+		{
+			return mCurrentScreenScript.name;
+		}
+	}
+
 
 
 	public void Initialize()

@@ -116,8 +116,7 @@ public class ToBeCountinuedCanvasScript : PopupBaseScript {
 
         Singleton<EventManagerScript>.Instance.StartListening("event__serverTransactionFinished", this.OnServerEmailSentResult);
 
-        // The address is read from the display Text, not from the InputField that was validated.
-        StartCoroutine (Singleton<ServerUtilsScript>.Instance.SendEmailAddressToServer(mEmailText.text));
+        StartCoroutine (Singleton<ServerUtilsScript>.Instance.SendEmailAddressToServer(mEmailInputField.text));
     }
 
     private void OnServerEmailSentResult (object obj)

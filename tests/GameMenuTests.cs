@@ -99,6 +99,8 @@ public class GameMenuTests : GameTest
 		Assert.Equal(1, Data.payment.bHintCount);
 		Assert.Equal("BHintImage(Clone)", Find("UIItem1").transform.GetChild(0).name);
 		Assert.Equal(0, item2.transform.childCount);
+		Do("click UIItem1");
+		Assert.True(Find("BHintImage").GetComponent<Image>().enabled);
 		Do("wait " + (AppConfigurationScript.BINOCULAR_HINT_SHOW_TIME + 0.6f).ToString(CultureInfo.InvariantCulture));
 		Assert.Equal(0, Find("UIItem1").transform.childCount);
 		Do("click BHintImage");

@@ -132,6 +132,19 @@ public class ServicesTests : GameTest
 			Assert.Equal(0f, image.color.a);
 			Do("wait 0.2");
 		}
+		// Switched on again while on, it still runs one flicker: a 0.7 s change every 1-2 s leaves
+		// the light still about half the time.
+		light.SwitchLight(true);
+		light.SwitchLight(true);
+		int still = 0;
+		float last = -1f;
+		for (int i = 0; i < 600; i++)
+		{
+			Do("wait 0.1");
+			still += image.color.a == last ? 1 : 0;
+			last = image.color.a;
+		}
+		Assert.InRange(still, 225, 600);
 	}
 
 	[Fact]
@@ -145,9 +158,11 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void EachAnalyticsSendReachesBothServices()
 	{
-		SaveReturningPlayer(d => d.general.ABNumber = 3);
+		SaveReturningPlayer(d => { d.general.ABNumber = 3; d.general.lastScreenPlayed = 28; });
 		Start();
-		Do("wait 1");
+		Do("wait 2");
+		Do("click ContinueButton");
+		Do("wait 4");
 		AnalyticsUtils a = Singleton<AnalyticsUtils>.Instance;
 		const string Head = "version=1, platform=Android, ";
 		const string Sound = Head + "soundActive=True, ";
@@ -156,7 +171,8 @@ public class ServicesTests : GameTest
 			(() => a.SendScreenEvent("S"), "ScreenStart:S", "ScreenStart {" + Sound + "name=S, AB=3}"),
 			(() => a.SendScreenTiming("S", 7), "ScreenTime:S 7", "ScreenTime {" + Sound + "name=S, time=7, AB=3}"),
 			(() => a.SendGameFlow("S", 10, 3), "GameFlow:S:10:3", "GameFlow {" + Sound + "name=S, eventId=10, param=3, AB=3}"),
-			(() => a.SendGameFlowEventWithCheck(12), "GameFlow:(singleton) AnalyticsUtils:12:0", "GameFlow {" + Sound + "name=(singleton) AnalyticsUtils, eventId=12, param=0, AB=3}"),
+			(() => a.SendGameFlowEventWithCheck(AnalyticsUtils.FLOW__SCREEN28__ENTER), "GameFlow:Screen27:5:0", "GameFlow {" + Sound + "name=Screen27, eventId=5, param=0, AB=3}"),
+			(() => a.SendGameFlowEventWithCheck(AnalyticsUtils.FLOW__SCREEN28__TAKE_STRING), "GameFlow:Screen27:8:0", "GameFlow {" + Sound + "name=Screen27, eventId=8, param=0, AB=3}"),
 			(() => a.SendScreenClicks("S", 4), "ScreenClicks:S 4", "ScreenClicks {" + Sound + "name=S, clicks=4, AB=3}"),
 			(() => a.SendButtonClicked("S", "B"), "ButtonClick:S:B 1", "ButtonClick {" + Sound + "name=S, button=B, AB=3}"),
 			(() => a.SendRiddleGameProgress("3", "2", true), "RiddleGameProgress:3:2:True 1", "RiddleGameProgress {" + Sound + "levelId=3, riddleLevel=2, result=True}"),
@@ -215,9 +231,10 @@ public class ServicesTests : GameTest
 		Debug.Log("m0");
 		Debug.LogWarning("m1");
 		Debug.LogError("m2");
-		string[] kinds = { "", "Warning: ", "Error: " };
-		string[] lines = Engine.Logs.TakeLast(3).ToArray();
-		for (int i = 0; i < 3; i++)
+		Debug.Instance.printToConsole("m3");
+		string[] kinds = { "", "Warning: ", "Error: ", "" };
+		string[] lines = Engine.Logs.TakeLast(4).ToArray();
+		for (int i = 0; i < 4; i++)
 			Assert.Matches(@"^" + kinds[i] + @"\d\d:\d\d:\d\d \[ServicesTests:LogLinesNameTheirCaller\] m" + i + "$", lines[i]);
 	}
 }
